@@ -78,4 +78,69 @@ public class GameTests {
         Host.Play("esc");
         Assert.True(Engine.Quit);
     }
+
+    [Fact]
+    public void KnifeHitsANearThief() {
+        var thief = WalkToThief();
+        Player().GetComponent<PlayerMovement>().Health = 1000;
+        var enemy = thief.GetComponent<Enemy>();
+        for (int frame = 0; frame < 500 && enemy.Health == 100; frame++) Host.Play("click");
+        Assert.InRange(enemy.Health, 21, 80);
+        Assert.True(Player().GetComponentInChildren<Animation>().IsPlaying("MeleeHit"));
+        Assert.True(thief.GetComponent<Animation>().IsPlaying("TookDamage"));
+        Assert.True(thief.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Assert.Contains("ThiefHit", Engine.Sounds);
+    }
+
+    [Fact]
+    public void ThiefDiesAndCounts() {
+        var thief = WalkToThief();
+        Player().GetComponent<PlayerMovement>().Health = 10000;
+        var enemy = thief.GetComponent<Enemy>();
+        for (int frame = 0; frame < 2000 && enemy.Health >= 0; frame++) Host.Play("click");
+        Assert.Contains("ThiefDead", Engine.Sounds);
+        Assert.Equal(1, thief.transform.TransformDirection(Vector3.forward).y, 3);
+        Assert.False(thief.GetComponent<CharacterController>().enabled);
+        Assert.EndsWith("KILLS: 1", Engine.Labels.Single());
+        var health = enemy.Health;
+        var position = thief.transform.position;
+        Host.Play("click 3");
+        Assert.Equal(health, enemy.Health);
+        Assert.Equal(position, thief.transform.position);
+        Assert.All(Thieves().Where(t => t.GetComponent<Enemy>().Health == 100), t => Assert.True(Distance(t, Player()) >= 10));
+    }
+
+    [Fact]
+    public void ThievesWalkUpAndStrike() {
+        Start();
+        var spawns = Thieves().Select(t => t.transform.position).ToArray();
+        Host.Play("wait 1");
+        Assert.Equal(spawns, Thieves().Select(t => t.transform.position));
+        var thief = WalkToThief();
+        Assert.InRange(Distance(thief, Player()), 1.7f, 1.8f);
+        var movement = Player().GetComponent<PlayerMovement>();
+        for (int frame = 0; frame < 500 && movement.Health == 100; frame++) Host.Play("wait");
+        Assert.InRange(movement.Health, 51, 80);
+        Assert.Contains("PlayerHit", Engine.Sounds);
+        var blood = Player().GetComponentInChildren<ParticleSystem>();
+        Assert.Equal(Player().transform, blood.transform.parent);
+        Assert.True(blood.isPlaying);
+    }
+
+    [Fact]
+    public void PlayerDiesAndEverythingRespawns() {
+        WalkToThief();
+        var player = Player();
+        Startup.Instance.Kills = 3;
+        for (int frame = 0; frame < 5000 && Player() == player; frame++) Host.Play("wait");
+        Assert.Contains("PlayerDead", Engine.Sounds);
+        Assert.DoesNotContain("Welcome", Engine.Sounds);
+        Host.Play("wait");
+        Assert.Equal(new[] { "YOU'RE DEAD!" }, Engine.Labels);
+        Assert.Equal(new Vector3(0, 1, 0), Assert.Single(GameObject.FindGameObjectsWithTag("Player")).transform.position);
+        Assert.Equal(new Vector3(0, 1, 4), Moto().transform.position);
+        Assert.All(Thieves(), t => Assert.Equal(100, t.GetComponent<Enemy>().Health));
+        Host.Play("enter");
+        Assert.Equal(new[] { "HEALTH: 100    KILLS: 0" }, Engine.Labels);
+    }
 }
