@@ -143,4 +143,84 @@ public class GameTests {
         Host.Play("enter");
         Assert.Equal(new[] { "HEALTH: 100    KILLS: 0" }, Engine.Labels);
     }
+
+    [Fact]
+    public void EMountsTheBikeOnlyWhenNearAndFacingIt() {
+        var player = Start();
+        var motoArms = Moto().GetComponentInChildren<Arms>().GetComponent<SkinnedMeshRenderer>();
+        Host.Play("e");
+        Host.Play("w 0.4");
+        Host.Play("mouse 180");
+        Host.Play("e");
+        Assert.Null(player.transform.parent);
+        Host.Play("mouse 180");
+        Host.Play("e");
+        var seat = Moto().GetComponentInChildren<VehicleSeat>().transform;
+        Assert.Equal(seat, player.transform.parent);
+        Assert.Equal(seat.position, player.transform.position);
+        var controller = player.GetComponent<FirstPersonController>();
+        Assert.Equal(270, controller.MouseLook.RotationY, 2);
+        Assert.True(controller.DisableKeyboard);
+        Assert.False(player.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
+        Assert.False(player.GetComponentInChildren<Knife>().GetComponent<MeshRenderer>().enabled);
+        Assert.True(motoArms.enabled);
+        Assert.True(Moto().GetComponent<MotoMovement>().ControlEnabled);
+        Host.Play("wait");
+        Assert.True(player.GetComponentInChildren<Animation>().IsPlaying("Bike"));
+    }
+
+    [Fact]
+    public void WRidesTheBikeForwardUntilDragStopsIt() {
+        Mount();
+        var moto = Moto().transform;
+        Host.Play("w 1");
+        Assert.InRange(moto.position.x, -6, -4);
+        Assert.Equal(4, moto.position.z, 2);
+        Host.Play("wait 0.5");
+        Assert.True(moto.position.x < -6);
+        Host.Play("wait 2");
+        var stopped = moto.position;
+        Host.Play("s 1");
+        Assert.Equal(stopped, moto.position);
+    }
+
+    [Fact]
+    public void SteeringLeaningAndEngineSoundFollowTheSpeed() {
+        Mount();
+        var moto = Moto().transform;
+        var mesh = Moto().GetComponentInChildren<MeshRenderer>().transform;
+        Host.Play("d 1");
+        Assert.Equal(-1, moto.TransformDirection(new Vector3(0, -1, 0)).x, 3);
+        var standing = Engine.Sounds.Count;
+        Host.Play("w d 1");
+        Assert.InRange(mesh.localRotation.eulerAngles.y, 20, 46.1f);
+        // Turned right by up to 100 degrees.
+        Assert.InRange(moto.TransformDirection(new Vector3(0, -1, 0)).z, 0.17f, 1);
+        Host.Play("w 3");
+        Assert.True(Engine.Sounds.Count > 3 * standing);
+        Assert.InRange(mesh.localRotation.eulerAngles.y, 0, 2.1f);
+        var before = moto.position;
+        Host.Play("w 0.5");
+        Assert.InRange((moto.position - before).magnitude, 9.5f, 10.01f);
+    }
+
+    [Fact]
+    public void EAgainPutsThePlayerBesideTheBike() {
+        var player = Mount();
+        Host.Play("w 1");
+        Host.Play("wait 3");
+        Host.Play("enter");
+        Assert.Null(player.transform.parent);
+        Assert.Equal(2, Distance(player, Moto().GetComponentInChildren<VehicleSeat>().gameObject), 2);
+        var controller = player.GetComponent<FirstPersonController>();
+        Assert.Equal(player.transform.rotation.eulerAngles.y, controller.MouseLook.RotationY, 2);
+        Assert.False(controller.DisableKeyboard);
+        Assert.True(player.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
+        Assert.True(player.GetComponentInChildren<Knife>().GetComponent<MeshRenderer>().enabled);
+        Assert.False(Moto().GetComponentInChildren<Arms>().GetComponent<SkinnedMeshRenderer>().enabled);
+        var bike = Moto().transform.position;
+        Host.Play("s 1");
+        Assert.Equal(bike, Moto().transform.position);
+        Assert.True(Distance(player, Moto()) > 6);
+    }
 }
