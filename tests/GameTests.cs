@@ -134,8 +134,8 @@ public class GameTests {
         Startup.Instance.Kills = 3;
         for (int frame = 0; frame < 5000 && Player() == player; frame++) Host.Play("wait");
         Assert.Contains("PlayerDead", Engine.Sounds);
-        Assert.DoesNotContain("Welcome", Engine.Sounds);
         Host.Play("wait");
+        Assert.DoesNotContain("Welcome", Engine.Sounds);
         Assert.Equal(new[] { "YOU'RE DEAD!" }, Engine.Labels);
         Assert.Equal(new Vector3(0, 1, 0), Assert.Single(GameObject.FindGameObjectsWithTag("Player")).transform.position);
         Assert.Equal(new Vector3(0, 1, 4), Moto().transform.position);
@@ -184,21 +184,29 @@ public class GameTests {
         Assert.Equal(stopped, moto.position);
     }
 
+    // How far a command turns the bike's forward axis, its local -Y, to the right, in degrees.
+    static double Turn(Transform moto, string command) {
+        var before = moto.TransformDirection(new Vector3(0, -1, 0));
+        Host.Play(command);
+        var after = moto.TransformDirection(new Vector3(0, -1, 0));
+        return Math.Atan2(before.z * after.x - before.x * after.z, before.x * after.x + before.z * after.z) * 180 / Math.PI;
+    }
+
     [Fact]
     public void SteeringLeaningAndEngineSoundFollowTheSpeed() {
         Mount();
         var moto = Moto().transform;
         var mesh = Moto().GetComponentInChildren<MeshRenderer>().transform;
-        Host.Play("d 1");
-        Assert.Equal(-1, moto.TransformDirection(new Vector3(0, -1, 0)).x, 3);
+        Assert.Equal(0, Turn(moto, "d 1"), 3);
         var standing = Engine.Sounds.Count;
+        Host.Play("w");
+        Assert.Equal(2, Turn(moto, "w d"), 2);
         Host.Play("w d 1");
         Assert.InRange(mesh.localRotation.eulerAngles.y, 20, 46.1f);
-        // Turned right by up to 100 degrees.
-        Assert.InRange(moto.TransformDirection(new Vector3(0, -1, 0)).z, 0.17f, 1);
         Host.Play("w 3");
         Assert.True(Engine.Sounds.Count > 3 * standing);
         Assert.InRange(mesh.localRotation.eulerAngles.y, 0, 2.1f);
+        Assert.InRange(Turn(moto, "w d"), 0.99, 1.02);
         var before = moto.position;
         Host.Play("w 0.5");
         Assert.InRange((moto.position - before).magnitude, 9.5f, 10.01f);
