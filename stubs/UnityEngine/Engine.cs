@@ -36,7 +36,7 @@ public static class Engine {
     }
 
     // The objects in the scene that are not waiting to be destroyed.
-    public static IEnumerable<GameObject> Live() {
+    internal static IEnumerable<GameObject> Live() {
         return objects.Where(o => !destroyed.Contains(o));
     }
 

@@ -11,7 +11,7 @@ public class MouseLook {
 public class FirstPersonController : MonoBehaviour {
     public MouseLook MouseLook;
     public bool DisableKeyboard;
-    public float WalkSpeed = 5;
+    private const float walkSpeed = 5;
     private CharacterController characterController;
 
     void Start() {
@@ -24,6 +24,6 @@ public class FirstPersonController : MonoBehaviour {
         transform.rotation = Quaternion.Euler(0, MouseLook.RotationY, 0);
         if (DisableKeyboard) return;
         var move = transform.TransformDirection(new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical")));
-        characterController.SimpleMove(move * WalkSpeed);
+        characterController.SimpleMove(move * walkSpeed);
     }
 }
