@@ -78,8 +78,7 @@ public static class Engine {
 
     // Calls the method on a started, enabled behaviour of a live object.
     static void Run(MonoBehaviour behaviour, string methodName) {
-        bool live = objects.Contains(behaviour.gameObject) && !destroyed.Contains(behaviour.gameObject);
-        if (live && started.Contains(behaviour) && behaviour.enabled) Call(behaviour, methodName);
+        if (Live().Contains(behaviour.gameObject) && started.Contains(behaviour) && behaviour.enabled) Call(behaviour, methodName);
     }
 
     static void Call(MonoBehaviour behaviour, string methodName) {

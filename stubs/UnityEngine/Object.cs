@@ -36,8 +36,9 @@ public class Object {
         copy.transform.parentNode = parent;
         parent?.children.Add(copy.transform);
         foreach (var component in original.components.Skip(1)) {
-            copies[component] = component.Clone();
-            copy.components.Add((Component)copies[component]);
+            var clone = component.Clone();
+            copies[component] = clone;
+            copy.components.Add(clone);
         }
         foreach (var child in original.transform.children) Copy(child.gameObject, copy.transform, copies);
         return copy;
