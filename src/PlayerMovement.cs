@@ -282,7 +282,7 @@ public class PlayerMovement : MonoBehaviour
                     transform.localPosition = new Vector3();
                     fpsController.DisableKeyboard = true;
                     // Faces the player along the bike's forward direction while seated.
-                    transform.rotation = Quaternion.Euler(0, -90, 0);
+                    transform.rotation = Quaternion.LookRotation(moto.transform.TransformDirection(new Vector3(0, -1, 0)));
                     fpsController.MouseLook.RotationY = transform.rotation.eulerAngles.y;
                     armsNode.GetComponentInChildren<SkinnedMeshRenderer>().enabled = false;
                     armsNode.GetComponentInChildren<Knife>().gameObject.GetComponent<MeshRenderer>().enabled = false;

@@ -215,7 +215,7 @@ public class GameTests {
     [Fact]
     public void EAgainPutsThePlayerBesideTheBike() {
         var player = Mount();
-        Host.Play("w 1");
+        Host.Play("w d 1");
         Host.Play("wait 3");
         Host.Play("enter");
         Assert.Null(player.transform.parent);
@@ -226,6 +226,12 @@ public class GameTests {
         Assert.True(player.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
         Assert.True(player.GetComponentInChildren<Knife>().GetComponent<MeshRenderer>().enabled);
         Assert.False(Moto().GetComponentInChildren<Arms>().GetComponent<SkinnedMeshRenderer>().enabled);
+        // Mounting again faces the player along the bike's steered heading.
+        Host.Play("e");
+        var heading = Moto().transform.TransformDirection(new Vector3(0, -1, 0));
+        Assert.Equal(heading.x, player.transform.TransformDirection(Vector3.forward).x, 2);
+        Assert.Equal(heading.z, player.transform.TransformDirection(Vector3.forward).z, 2);
+        Host.Play("e");
         var bike = Moto().transform.position;
         Host.Play("s 1");
         Assert.Equal(bike, Moto().transform.position);
